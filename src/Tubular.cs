@@ -6,14 +6,12 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Android.App;
-using Android.Graphics;
 using System.Linq;
 using Android.Webkit;
 using Java.IO;
 using Android.Net;
 using Android.OS;
 using System.Net;
-using Xamarin.Essentials;
 
 namespace QPocket {
     // Contains the different values that makes up tube products in the OCTG industry
@@ -35,9 +33,9 @@ namespace QPocket {
 
         // Method for calculating the tensile strength of a tube
         public double Tensile(double od, double id, double rbw, double smys) {
-            double WT = ((OD - ID) / 2) * RBW;
-            double EE = ID + (2 * WT);
-            double POA = (Math.PI / 4) * ((Math.Pow(EE, 2)) - (Math.Pow(ID, 2)));
+            double WT = ((od - id) / 2) * rbw;
+            double EE = id + (2 * WT);
+            double POA = (Math.PI / 4) * ((Math.Pow(EE, 2)) - (Math.Pow(id, 2)));
             double Tensile = Math.Round(smys * POA * 1000);
             return Tensile;
         }
