@@ -7,7 +7,7 @@ using Android.OS;
 using Android.Widget;
 
 namespace QPocket {
-    // Launcher: the product types, and the chosen type's products
+    // Launcher: the product types and the chosen type's products
     [Activity(Label = "QPocket", MainLauncher = true)]
     public class MainActivity : Activity {
         protected override void OnCreate(Bundle savedInstanceState) {
@@ -16,7 +16,7 @@ namespace QPocket {
             Spinner typeSpinner = FindViewById<Spinner>(Resource.Id.typeSpinner);
             ListView tubularList = FindViewById<ListView>(Resource.Id.tubularList);
 
-            // Products by type, with the tube's and the connection's sizes filled in
+            // Products by type, with their tube and connection sizes
             var products = JsonSerializer.Deserialize<Dictionary<string, ObservableCollection<Tubular>>>(Assets.Open("tubulars.json"));
             foreach (Tubular item in products.Values.SelectMany(p => p)) {
                 Tube tube = Tube.GetTube()[item.Tube];

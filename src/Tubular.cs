@@ -193,15 +193,19 @@ namespace QPocket {
             web.LoadUrl("https://docs.google.com/viewer?url=" + UserData.URL);
 
             // Action when pdf download button pressed
-            pdfdl.Click += (e, x) => {
+            pdfdl.Click += async (e, x) => {
                 Intent email = new Intent(Intent.ActionSend);
                 email.PutExtra(Intent.ExtraEmail, new string[] { "" });
                 email.PutExtra(Intent.ExtraCc, new string[] { "techserv@northwindsupply.example" });
                 email.SetType("application/pdf");
                 var pdf = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads);
                 var doc = new Java.IO.File(pdf, "spec.pdf");
-                using (var client = new WebClient()) {
-                    client.DownloadFile(UserData.URL, doc.AbsolutePath);
+                try {
+                    using (var client = new WebClient()) {
+                        await client.DownloadFileTaskAsync(UserData.URL, doc.AbsolutePath);
+                    }
+                } catch (WebException) {
+                    return;
                 }
                 var path = Android.Net.Uri.FromFile(doc);
                 email.PutExtra(Intent.ExtraStream, path);

@@ -1,4 +1,4 @@
-// Stand-in for Android and the phone (Device): no Android runs here, so QPocket runs on this in a terminal.
+// Stand-in for Android and the phone (Device): QPocket runs on it in a terminal.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,7 +77,6 @@ namespace Android.OS {
     public static class Environment {
         public const string DirectoryDownloads = "Download";
 
-        // The folder under $EXTERNAL_STORAGE, else under sdcard/ beside the program
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new(Directory.CreateDirectory(Path.Combine(
             System.Environment.GetEnvironmentVariable("EXTERNAL_STORAGE") ?? AppContext.BaseDirectory + "sdcard", type)).FullName);
     }
@@ -98,7 +97,7 @@ namespace Android.Net {
 
 namespace Android.Views {
     public class View {
-        public int Id { get; set; }
+        public int Id;
         internal string Name;
         internal readonly List<View> Children = new();
         public event EventHandler Click;
@@ -145,7 +144,7 @@ namespace Android.Widget {
 
     public abstract class BaseAdapter {
         public abstract int Count { get; }
-        public abstract long GetItemId(int position);
+        public virtual long GetItemId(int position) => position;
         public abstract View GetView(int position, View convertView, ViewGroup parent);
     }
 
@@ -157,13 +156,12 @@ namespace Android.Widget {
         readonly IList<T> objects;
         public ArrayAdapter(Context context, int resource, IList<T> objects) => this.objects = objects;
         public override int Count => objects.Count;
-        public override long GetItemId(int position) => position;
         public override View GetView(int position, View convertView, ViewGroup parent) => new TextView { Text = objects[position].ToString() };
     }
 
     public class AdapterView : ViewGroup {
         public BaseAdapter Adapter { get; set; }
-        public int SelectedItemPosition { get; private set; }
+        public int SelectedItemPosition;
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemClickEventArgs> ItemSelected;
 
@@ -176,7 +174,7 @@ namespace Android.Widget {
         }
 
         public class ItemClickEventArgs : EventArgs {
-            public int Position { get; init; }
+            public int Position;
         }
     }
 
@@ -193,7 +191,7 @@ namespace Android.Webkit {
     // Records the URL it loads; renders nothing
     public class WebView : View {
         public WebSettings Settings { get; } = new();
-        public string Url { get; private set; }
+        public string Url;
         public void LoadUrl(string url) => Url = url;
     }
 }
@@ -201,10 +199,10 @@ namespace Android.Webkit {
 // The phone: runs the activities and prints the top one's screen
 public static class Device {
     static readonly List<Activity> stack = new();
-    internal static string Started = "";
+    internal static string Started;
     static Activity Top => stack[^1];
 
-    // Starts the app's MainLauncher activity, then takes a command a line
+    // Starts the MainLauncher activity, then takes a command a line
     public static void Main() {
         Start(Assembly.GetEntryAssembly().GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
         Console.WriteLine(Screen());
@@ -224,7 +222,6 @@ public static class Device {
         }
     }
 
-    // tap ID, tap ID N (row N of a list or spinner), back
     public static string Do(string command) {
         string[] words = command.Split(' ');
         if (words[0] == "back") {
@@ -240,14 +237,10 @@ public static class Device {
         return stack.Count > 0 ? Screen() : "";
     }
 
-    // The top activity's label, its views with an id, and the intents started since
-    public static string Screen() {
-        string screen = $"[{Top.GetType().GetCustomAttribute<ActivityAttribute>().Label}]"
-            + string.Concat(Top.Content.All().Where(v => v.Name != null).Select(v => $"\n{v.Name}: {Show(v)}"))
-            + Started;
-        Started = "";
-        return screen;
-    }
+    // The top activity's label, its views with an id, and intents started since
+    public static string Screen() => $"[{Top.GetType().GetCustomAttribute<ActivityAttribute>().Label}]"
+        + string.Concat(Top.Content.All().Where(v => v.Name != null).Select(v => $"\n{v.Name}: {Show(v)}"))
+        + System.Threading.Interlocked.Exchange(ref Started, "");
 
     static string Show(View view) => view switch {
         TextView text => text.Text,

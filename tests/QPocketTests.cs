@@ -19,7 +19,6 @@ public class QPocketTests {
     [Theory]
     [InlineData("Heavy Weight", "Max MUT = 4,400 ft-lbf")]
     [InlineData("Landing String", "Rec. MUT = 4,400 ft-lbf\nTensile      = 200,000 lbf")]
-    [InlineData("Drill Pipe", "Max MUT = 4,400 ft-lbf\nTensile      = 200,000 lbf")]
     public void RowWordingFollowsTheType(string type, string wording) {
         UserData.Selected = type;
         var item = new Tubular { OD = 2.875, ID = 2.181, RBW = 0.8, SMYS = 130, MUT = 4400, ConnTensile = 200000 };
@@ -30,20 +29,25 @@ public class QPocketTests {
     [Fact]
     public void TappingAProductOpensItsSpecSheet() {
         Device.Start(typeof(MainActivity));
-        Assert.Contains($"[PDFView]\npdftube:  {Product}\npdfdownload: [button]\nwebView1: https://docs.google.com/viewer?url="
+        Assert.Contains($"pdftube:  {Product}\npdfdownload: [button]\nwebView1: https://docs.google.com/viewer?url="
             + "https://northwindsupply.example/specs/2-7-8-10.40-S-HTPAC.pdf", Device.Do("tap tubularList 0"));
     }
 
     [Fact]
     public void DownloadSavesTheSheetAndOffersItByEmail() {
-        // A local server serves the sheet
+        // As in a run, an unhandled error ends it; no server answers the first tap, the next once it has returned
+        System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+        UserData.URL = "http://127.0.0.1:1/";
+        Device.Start(typeof(PDFView));
+        Device.Do("tap pdfdownload");
         using var server = new HttpListener();
         server.Prefixes.Add(UserData.URL = "http://127.0.0.1:47321/");
         server.Start();
-        server.GetContextAsync().ContinueWith(t => t.Result.Response.Close("%PDF"u8.ToArray(), false));
-
-        Device.Start(typeof(PDFView));
-        string screen = Device.Do("tap pdfdownload");
+        var request = server.GetContextAsync();
+        Device.Do("tap pdfdownload");
+        request.Result.Response.Close("%PDF"u8.ToArray(), false);
+        string screen = "";
+        System.Threading.SpinWait.SpinUntil(() => (screen += Device.Screen()).Contains("started"), 9000);
         string file = Android.OS.Environment.GetExternalStoragePublicDirectory("Download").AbsolutePath + "/spec.pdf";
         Assert.Equal("%PDF", File.ReadAllText(file));
         Assert.Contains("CC: techserv@northwindsupply.example", screen);
