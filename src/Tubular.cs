@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using QPocket;
 using System.Collections.ObjectModel;
 using Android.Content;
 using Android.Views;
@@ -36,8 +35,7 @@ namespace QPocket {
             double WT = ((od - id) / 2) * rbw;
             double EE = id + (2 * WT);
             double POA = (Math.PI / 4) * ((Math.Pow(EE, 2)) - (Math.Pow(id, 2)));
-            double Tensile = Math.Round(smys * POA * 1000);
-            return Tensile;
+            return Math.Round(smys * POA * 1000);
         }
     }
 
@@ -153,9 +151,8 @@ namespace QPocket {
             double e = mItems[position].ID + (2 * wt);
             double poa = (Math.PI / 4) * ((Math.Pow(e, 2)) - (Math.Pow(mItems[position].ID, 2)));
             double tensile = Math.Round(mItems[position].SMYS * poa * 1000, MidpointRounding.ToEven);
-            double ConnTensile = mItems[position].ConnTensile;
 
-            var format = Convert.ToDecimal(Math.Min(tensile, ConnTensile)).ToString("#,##0");
+            var format = Convert.ToDecimal(Math.Min(tensile, mItems[position].ConnTensile)).ToString("#,##0");
             string mUT = string.Format("{0:n0}", mItems[position].MUT);
 
             if (UserData.Selected == "Heavy Weight" || UserData.Selected == "Drill Collar") {
@@ -163,7 +160,7 @@ namespace QPocket {
             } else if (UserData.Selected == "Landing String" || UserData.Selected == "fraQTech™ Slick Joints") {
                 txtConnTJ.Text = $"Tool Joint = {ConnOD} in x {ConnID} in\n" + "Rec. MUT = " + mUT + " ft-lbf\n" + "Tensile      = " + format + " lbf";
             } else {
-                txtConnTJ.Text = $"Tool Joint = {ConnOD} in x {ConnID} in\n" + "Max MUT = " + mUT + " ft-lbf\n" + "Tensile      = " + format + " lbf"; ;
+                txtConnTJ.Text = $"Tool Joint = {ConnOD} in x {ConnID} in\n" + "Max MUT = " + mUT + " ft-lbf\n" + "Tensile      = " + format + " lbf";
             }
 
             // returning the current row populated with data
