@@ -190,13 +190,13 @@ namespace QPocket {
             web.LoadUrl("https://docs.google.com/viewer?url=" + UserData.URL);
 
             // Action when pdf download button pressed
-            pdfdl.Click += async (e, x) => {
+            pdfdl.Click += async (s, e) => {
                 Intent email = new Intent(Intent.ActionSend);
                 email.PutExtra(Intent.ExtraEmail, new string[] { "" });
                 email.PutExtra(Intent.ExtraCc, new string[] { "techserv@northwindsupply.example" });
                 email.SetType("application/pdf");
-                var pdf = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads);
-                var doc = new Java.IO.File(pdf, "spec.pdf");
+                var downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads);
+                var doc = new Java.IO.File(downloads, "spec.pdf");
                 try {
                     using (var client = new WebClient()) {
                         await client.DownloadFileTaskAsync(UserData.URL, doc.AbsolutePath);
